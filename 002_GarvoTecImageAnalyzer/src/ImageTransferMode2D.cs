@@ -1,0 +1,9 @@
+namespace GarvoTec.ImageAnalyzer
+{
+    public enum ImageTransferMode2D
+    { 
+        None,
+        Monochrome,
+        OpenNIHistogram
+    }
+}
