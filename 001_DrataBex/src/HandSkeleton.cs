@@ -66,7 +66,7 @@ namespace DrataBex
 
                 if (handImage != null)
                 {
-                    handImage.Get2DImage(ImageTransferMode2D.Full);
+                    handImage.Get2DImage(ImageTransferMode2D.None);
                     byte[] imagemFundoMono = handImage.Get2DImage();
 
                     //Aplica a esqueletonização na imagem, para isso é implementado um código inseguro (unsafe), onde a maior vantagem
@@ -90,9 +90,9 @@ namespace DrataBex
                             {
                                 skeleton3D.Lines.Add(new Line3D(
                                 startX + skeleton.p1X[index], startY - skeleton.p1Y[index], 
-                                    (float)handImage.GetDistanceAt(skeleton.p1X[index], skeleton.p1Y[index]), 
+                                    (float)handImage.GetDistanceAt(handImage.Height - 1 - skeleton.p1Y[index], skeleton.p1X[index]), 
                                 startX + skeleton.p2X[index], startY - skeleton.p2Y[index], 
-                                    (float)handImage.GetDistanceAt(skeleton.p2X[index], skeleton.p2Y[index])
+                                    (float)handImage.GetDistanceAt(handImage.Height - 1 - skeleton.p2Y[index], skeleton.p2X[index])
                                     )
                                 );
                                 index++;

@@ -119,6 +119,12 @@ namespace GarvoTec.ImageAnalyzer
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 2] = (byte)histogram[sourceData];
                         
                     }
+                    else if (hMode == ImageTransferMode2D.None)
+                    {
+                        targetImagePointer[r * targetImageData.Stride + 3 * c] = 0;
+                        targetImagePointer[r * targetImageData.Stride + 3 * c + 1] = (byte)(sourceData);
+                        targetImagePointer[r * targetImageData.Stride + 3 * c + 2] = (byte)(sourceData >> 8);
+                    }
 
                     i += 3;
                 }

@@ -61,9 +61,9 @@ namespace GarvoTec.Recorder
             this.buttonStart.Enabled = false;
             this.numericUpDownPruning.Enabled = false;
 
-            skeletonWorker.RunWorkerAsync ();
-
             pruning = Convert.ToInt32 (this.numericUpDownPruning.Value);
+
+            skeletonWorker.RunWorkerAsync ();
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace GarvoTec.Recorder
             // A failure while creating or starting the tracker is only logged with its message; no
             // frames arrive and the Start button stays disabled.
             try {
-                handSkeleton = new HandSkeleton (pruning: pruning, handRange: 100);
+                handSkeleton = new HandSkeleton (pruningParameter: pruning, areaIgnoreParameter: 100);
                 handSkeleton.SkeletonUpdate += new HandSkeleton.DelegateSkeletonUpdate (handSkeleton_SkeletonUpdate);
                 handSkeleton.Start ();
             } catch (Exception ex) {
@@ -112,7 +112,7 @@ namespace GarvoTec.Recorder
         void handSkeleton_SkeletonUpdate (object sender, Frame rgb, Frame depth, Point3D[] handPoints, Skeleton3D skeleton, RectangleF handRectangle)
         {
             if (depth != null) {
-                Bitmap bmpRgb = ImageHelper.Get2DImage (depth.GetData (), depth.GetWidth (), depth.GetHeight (), ImageTransferMode2D.ShortToRGB);
+                Bitmap bmpRgb = ImageHelper.Get2DImage (depth.GetData (), depth.GetWidth (), depth.GetHeight (), ImageTransferMode2D.None);
 
                 Graphics g = Graphics.FromImage (bmpRgb);
                 if (handPoints != null && handPoints.Length > 0) {
@@ -201,10 +201,10 @@ namespace GarvoTec.Recorder
             XmlElement depthImageWithBackground = doc.CreateElement ("HandDepthImageWithBackground");
             XmlElement depthImageWithoutBackground = doc.CreateElement ("HandDepthImageWithoutBackground");
 
-            DepthImage depthImage = new DepthImage (640, 408, 10000, depth.GetData ());
+            DepthImage depthImage = new DepthImage (depth.GetWidth (), depth.GetHeight (), 10000, depth.GetData ());
             // Both the hand region with background and the background-free hand image come from
             // this extractor, built around the recorded hand point.
-            HandImageExtractor imageExtractor = new HandImageExtractor (depthImage: depthImage, handPoint: point3D, zRange: 10000);
+            HandImageExtractor imageExtractor = new HandImageExtractor (pImage: depthImage, pHandPoint: point3D, pMaxDepth: 10000);
 
             DepthImage handImageRegion = imageExtractor.GetHandImageRegion ();
             DepthImage extractedHandImage = imageExtractor.GetExtractedHandImage ();
@@ -265,19 +265,19 @@ namespace GarvoTec.Recorder
             doc.DocumentElement.AppendChild (depthImageWithBackground);
 
             //Recording Hand data
-            DirectoryInfo dir = Directory.CreateDirectory (Properties.Settings.Default.Location + DateTime.Now.Date.ToString ("yyyy-M-dd") + "\\" + DateTime.Now.Ticks);
+            DirectoryInfo dir = Directory.CreateDirectory (Properties.Settings.Default.Location + DateTime.Now.Date.ToString ("yyyy-M-dd") + Path.DirectorySeparatorChar + DateTime.Now.Ticks);
             // The folder path joins Location, the date with an unpadded month, and the current
             // tick count, so each snapshot gets a new subfolder; Location must end with a
-            // separator.
-            doc.Save (dir.FullName + "\\HandData.xml");
+            // separator. Names are joined with Path.DirectorySeparatorChar, which is '\' on Windows.
+            doc.Save (dir.FullName + Path.DirectorySeparatorChar + "HandData.xml");
 
-            // The region with background is saved in colour via ShortToRGB, and the
-            // background-free hand in BlackAndWhite mode.
-            Bitmap depthImageBmp = handImageRegion.Get2DImage (ImageTransferMode2D.ShortToRGB);
-            depthImageBmp.Save (dir.FullName + "\\HandImageWithBackground.bmp");
+            // The region with background is saved in colour via None (short to RGB), and
+            // the background-free hand in Monochrome mode.
+            Bitmap depthImageBmp = handImageRegion.Get2DImage (ImageTransferMode2D.None);
+            depthImageBmp.Save (dir.FullName + Path.DirectorySeparatorChar + "HandImageWithBackground.bmp");
 
-            depthImageBmp = extractedHandImage.Get2DImage (ImageTransferMode2D.BlackAndWhite);
-            depthImageBmp.Save (dir.FullName + "\\HandImageWithoutBackground.bmp");
+            depthImageBmp = extractedHandImage.Get2DImage (ImageTransferMode2D.Monochrome);
+            depthImageBmp.Save (dir.FullName + Path.DirectorySeparatorChar + "HandImageWithoutBackground.bmp");
         }
 
     }

@@ -141,7 +141,7 @@ namespace GarvoTec.SkeletonAnalyzer
         private void buttonLoadNext_Click(object sender, EventArgs e)
         {
             string folderLocation = textBoxFolderLocation.Text;
-            int lastSlashIndex = folderLocation.LastIndexOf('\\');
+            int lastSlashIndex = folderLocation.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
             if (lastSlashIndex < 0)
                 return;
             string mainFolder = folderLocation.Substring(0, lastSlashIndex);

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace GarvoTecCore
+{
+    public class Skeleton3D
+    {
+        public List<Line3D> Lines { get; set; }
+    }
+}
