@@ -147,6 +147,7 @@ namespace GarvoTec.SkeletonAnalyzer
             string mainFolder = folderLocation.Substring(0, lastSlashIndex);
             string lastFolder = folderLocation.Substring(lastSlashIndex+1);
             string[] directories = System.IO.Directory.GetDirectories(mainFolder);
+            Array.Sort(directories, StringComparer.Ordinal);
             string nextDirectory="";
             for (int i = 0; i < directories.Length; i++)
             {
