@@ -73,5 +73,24 @@ namespace GarvoTec.Tests
             Assert.False(EndsIn(pruned, 34, 36, 38, 42), "short spur gone with large pruning");
             Assert.Equal(3, pruned.Count);
         }
+
+        [Fact]
+        public void ClosedLoopIsSplitInTwo()
+        {
+            byte[] ring = new byte[Size * Size];
+            for (int i = 0; i < ring.Length; i++)
+            {
+                int row = i / Size, column = i % Size;
+                bool outer = row >= 10 && row <= 49 && column >= 10 && column <= 49;
+                bool inner = row >= 15 && row <= 44 && column >= 15 && column <= 44;
+                ring[i] = (byte)(outer && !inner ? 0 : 255);
+            }
+
+            List<int[]> segments = Segments(ring, 20, 10);
+
+            Assert.Equal(2, segments.Count);
+            Assert.Equal(new int[] { segments[0][2], segments[0][3], segments[0][0], segments[0][1] }, segments[1]);
+            Assert.True(System.Math.Abs(segments[0][0] - segments[0][2]) + System.Math.Abs(segments[0][1] - segments[0][3]) > 20);
+        }
     }
 }
