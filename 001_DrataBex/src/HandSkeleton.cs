@@ -47,6 +47,7 @@ namespace DrataBex
             if (!generate)
             {
                 (sender as SensorConnector).Stop();
+                return;
             }
 
             int depthMax = 10000;
@@ -66,7 +67,7 @@ namespace DrataBex
 
                 if (handImage != null)
                 {
-                    handImage.Get2DImage(ImageTransferMode2D.None);
+                    handImage.Get2DImage(ImageTransferMode2D.None).Dispose();
                     byte[] imagemFundoMono = handImage.Get2DImage();
 
                     //Aplica a esqueletonização na imagem, para isso é implementado um código inseguro (unsafe), onde a maior vantagem
@@ -113,6 +114,7 @@ namespace DrataBex
         {
             if (sensorConnector != null)
             {
+                generate = true;
                 sensorConnector.Start();
             }
         }

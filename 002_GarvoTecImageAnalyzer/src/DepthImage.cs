@@ -114,6 +114,8 @@ namespace GarvoTec.ImageAnalyzer
                     }
                     else if (hMode == ImageTransferMode2D.OpenNIHistogram)
                     {
+                        //Depths at or beyond maxDepth are shown as no reading.
+                        if (sourceData >= maxDepth) sourceData = 0;
                         targetImagePointer[r * targetImageData.Stride + 3 * c] = (byte)histogram[sourceData];
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 1] = (byte)histogram[sourceData];
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 2] = (byte)histogram[sourceData];

@@ -54,8 +54,8 @@ namespace GarvoTec.ImageAnalyzer
                 start = new Point3D((float)Math.Max((int)handPoint.X - circleRadius, 0),
                                                           (float)Math.Max((int)handPoint.Y - circleRadius, 0),
                                                           (float)Math.Max((int)handPoint.Z - circleRadius, 0));
-                end = new Point3D((float)Math.Max((int)handPoint.X + circleRadius, 0),
-                                      (float)Math.Max((int)handPoint.Y + circleRadius, 0),
+                end = new Point3D((float)Math.Min((int)handPoint.X + circleRadius, sourceImage.Width),
+                                      (float)Math.Min((int)handPoint.Y + circleRadius, sourceImage.Height),
                                       (float)Math.Max((int)handPoint.Z + circleRadius, 0));
 
                 List<ushort> handImageData = new List<ushort>(4 * circleRadius * circleRadius);

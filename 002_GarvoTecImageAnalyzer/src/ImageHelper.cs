@@ -145,7 +145,7 @@ namespace GarvoTec.ImageAnalyzer
                 for (int x = 0; x < width; x++)
                 {
                     int depthValue = Convert.ToInt32(imageData[y * width + x]);
-                    if (depthValue != 0)
+                    if (depthValue != 0 && depthValue < maxColorValue)
                     {
                         histogram[depthValue]++;
                         numberOfPoints++;
@@ -178,7 +178,8 @@ namespace GarvoTec.ImageAnalyzer
                 {
                     for (int c = 0; c < width; c++)
                     {
-                        int imageValue = histogram[Convert.ToInt32(imageData[r * width + c])];
+                        int depthValue = Convert.ToInt32(imageData[r * width + c]);
+                        int imageValue = depthValue < maxColorValue ? histogram[depthValue] : 0;
                         targetImagePointer[r * targetImageData.Stride + 3 * c] = (byte)imageValue;
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 1] = (byte)imageValue;
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 2] = (byte)imageValue;

@@ -100,7 +100,11 @@ namespace GarvoTec.Recorder
             } else {
                 Bitmap bmp = e.UserState as Bitmap;
                 if (bmp != null) {
+                    Image shown = this.pictureBox1.BackgroundImage;
                     this.pictureBox1.BackgroundImage = bmp;
+                    if (shown != null) {
+                        shown.Dispose ();
+                    }
                 }
             }
         }
@@ -134,6 +138,8 @@ namespace GarvoTec.Recorder
                     }
                 }
 
+                g.Dispose ();
+
                 // Progress 0 marks a frame rather than a close request, and the picture box shows
                 // the bitmap stretched.
                 skeletonWorker.ReportProgress (0, bmpRgb);
@@ -149,6 +155,7 @@ namespace GarvoTec.Recorder
                     // up the drawing of later frames.
                     var asynchRecorder = new BackgroundWorker ();
                     asynchRecorder.DoWork += new DoWorkEventHandler (asynchRecorder_DoWork);
+                    asynchRecorder.RunWorkerCompleted += new RunWorkerCompletedEventHandler (asynchRecorder_RunWorkerCompleted);
                     asynchRecorder.RunWorkerAsync (recorder);
                 }
             }
@@ -164,6 +171,16 @@ namespace GarvoTec.Recorder
             Recorder recorder = e.Argument as Recorder;
             if (recorder != null) {
                 recorder.RecordHandData ();
+            }
+        }
+
+        /// <summary>
+        /// A snapshot that could not be written is logged with its message.
+        /// </summary>
+        void asynchRecorder_RunWorkerCompleted (object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null) {
+                Log.Write ("RecordHandData", e.Error.Message);
             }
         }
     }
@@ -275,9 +292,11 @@ namespace GarvoTec.Recorder
             // the background-free hand in Monochrome mode.
             Bitmap depthImageBmp = handImageRegion.Get2DImage (ImageTransferMode2D.None);
             depthImageBmp.Save (dir.FullName + Path.DirectorySeparatorChar + "HandImageWithBackground.bmp");
+            depthImageBmp.Dispose ();
 
             depthImageBmp = extractedHandImage.Get2DImage (ImageTransferMode2D.Monochrome);
             depthImageBmp.Save (dir.FullName + Path.DirectorySeparatorChar + "HandImageWithoutBackground.bmp");
+            depthImageBmp.Dispose ();
         }
 
     }

@@ -82,11 +82,15 @@ namespace GarvoTec.SkeletonAnalyzer
                         else if (file.Contains("HandImageWithBackground.bmp"))
 	                    {
 		                    handWithBackImage = Image.FromFile(file);
+                            if (pictureBoxWithBackground.Image != null)
+                                pictureBoxWithBackground.Image.Dispose();
                             pictureBoxWithBackground.Image = handWithBackImage;
 	                    }
                         else if (file.Contains("HandImageWithoutBackground.bmp"))
                         {
                             handImage = Image.FromFile(file);
+                            if (pictureBoxWithoutBackground.Image != null)
+                                pictureBoxWithoutBackground.Image.Dispose();
                             pictureBoxWithoutBackground.Image = handImage;
                         }
                     }
@@ -132,7 +136,10 @@ namespace GarvoTec.SkeletonAnalyzer
                         gr.DrawLine(Pens.Red, start, end);
                         
                     }
+                    gr.Dispose();
                 }
+                if (pictureBoxSkeleton.Image != null)
+                    pictureBoxSkeleton.Image.Dispose();
                 pictureBoxSkeleton.Image = handImageForSkeleton;
             }
         }
@@ -151,7 +158,7 @@ namespace GarvoTec.SkeletonAnalyzer
             string nextDirectory="";
             for (int i = 0; i < directories.Length; i++)
             {
-                if (directories[i].Contains(lastFolder))
+                if (System.IO.Path.GetFileName(directories[i]) == lastFolder)
                 {
                     nextDirectory = i == (directories.Length-1) ? directories[0]:directories[i + 1];
                 }

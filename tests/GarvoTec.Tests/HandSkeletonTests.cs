@@ -40,5 +40,25 @@ namespace GarvoTec.Tests
                 }
             }
         }
+
+        [Fact]
+        public void StartAfterStopGoesOnWithTheFrames()
+        {
+            Environment.SetEnvironmentVariable("GARVOTEC_SENSOR_FRAMES", TestSupport.SampleFrames);
+            HandSkeleton handSkeleton = new HandSkeleton(20, 100);
+            int updates = 0;
+            handSkeleton.SkeletonUpdate += (sender, rgb, depthFrame, handPoints, handSkeleton3D, handRegion) =>
+            {
+                if (++updates != 2)
+                {
+                    handSkeleton.Stop();
+                }
+            };
+
+            handSkeleton.Start();
+            handSkeleton.Start();
+
+            Assert.Equal(3, updates);
+        }
     }
 }

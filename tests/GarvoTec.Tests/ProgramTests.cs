@@ -15,6 +15,7 @@ namespace GarvoTec.Tests
         public readonly string Location = Path.Combine(Path.GetTempPath(), "garvotec-" + Guid.NewGuid().ToString("N"));
         public string[] Folders;
         public bool FrameShown;
+        public bool ShownFrameReleased;
 
         public Recordings()
         {
@@ -34,6 +35,9 @@ namespace GarvoTec.Tests
                 Bitmap shown = (Bitmap)picture.BackgroundImage;
                 //Drawings are pure red; the depth picture's red byte is the high byte of a depth under 2600 mm.
                 FrameShown = shown.Width == 640 && Enumerable.Range(0, 220 * 220).Any(i => shown.GetPixel(310 + i % 220, 250 + i / 220).ToArgb() == Color.Red.ToArgb());
+                //The next frame releases the one it replaces: a disposed bitmap has no size.
+                TestSupport.WaitFor(() => picture.BackgroundImage != shown);
+                ShownFrameReleased = Record.Exception(() => shown.Width) is ArgumentException;
 
                 for (int count = 1; count <= 2; count++)
                 {
@@ -65,6 +69,28 @@ namespace GarvoTec.Tests
         public void RecorderShowsTheFrameWithItsDrawings()
         {
             Assert.True(recordings.FrameShown);
+            Assert.True(recordings.ShownFrameReleased);
+        }
+
+        [Fact]
+        public void RecorderLogsASnapshotThatCannotBeWritten()
+        {
+            string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarvoTec.log");
+            Func<int> logged = () => File.Exists(log) ? File.ReadAllLines(log).Count(line => line.Contains("\tRecordHandData\t")) : 0;
+            int before = logged();
+            //A Location under a file names a folder that cannot be made.
+            Recorder.Properties.Settings.Default["Location"] = Path.Combine(TestSupport.SampleFrames, "frame_001.pgm") + Path.DirectorySeparatorChar;
+            Environment.SetEnvironmentVariable("GARVOTEC_SENSOR_FRAMES", TestSupport.SampleFrames);
+
+            TestSupport.OnUiThread(() =>
+            {
+                Recorder.frmMain form = new Recorder.frmMain();
+                form.Show();
+                TestSupport.Find<Button>(form, "buttonStart").PerformClick();
+                TestSupport.Find<Button>(form, "buttonSnapshot").PerformClick();
+                TestSupport.WaitFor(() => logged() > before);
+                form.Close();
+            });
         }
 
         [Fact]
@@ -129,6 +155,15 @@ namespace GarvoTec.Tests
                 Assert.Equal(recordings.Folders[1], folder.Text);
                 TestSupport.Find<Button>(form, "buttonLoadNext").PerformClick();
                 Assert.Equal(recordings.Folders[0], folder.Text);
+
+                //Numbered folders: "1" is part of the name "10" that follows it.
+                foreach (string name in new[] { "1", "10", "2" })
+                {
+                    Directory.CreateDirectory(Path.Combine(recordings.Location, "numbered", name));
+                }
+                folder.Text = Path.Combine(recordings.Location, "numbered", "1");
+                TestSupport.Find<Button>(form, "buttonLoadNext").PerformClick();
+                Assert.Equal(Path.Combine(recordings.Location, "numbered", "10"), folder.Text);
                 form.Close();
             });
         }
