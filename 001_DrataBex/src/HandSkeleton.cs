@@ -35,14 +35,14 @@ namespace DrataBex
             this.pruningParameter = pruningParameter < 5 ? 5 : pruningParameter;
             this.areaIgnoreParameter = areaIgnoreParameter < 10 ? 10 : areaIgnoreParameter;
             sensorConnector = new SensorConnector();
-            sensorConnector.UpdateImage += new SensorConnector.ImageHandler(sensorInit_UpdateImage);
+            sensorConnector.UpdateImage += new SensorConnector.ImageHandler(sensorConnector_UpdateImage);
         }
 
         //Método que é invocado automaticamente quando é gerado pelo OpenNI sinalizando uma nova imagem disponível, 
         //onde é captudado a informações para imagem RGB, Distância e Pontos Referenciais, assim com implementação 
         //do processo de esqueletonização sobra as imagens de RGB e Distância. Ao final do processo é disparado o
         //evento SkeletonUpdate transmitindo assim a imagem original e os pontos gerados.
-        private unsafe void sensorInit_UpdateImage(object sender, Frame rgb, Frame depth, Point3D[] handPoints)
+        private unsafe void sensorConnector_UpdateImage(object sender, Frame rgb, Frame depth, Point3D[] handPoints)
         {
             if (!generate)
             {

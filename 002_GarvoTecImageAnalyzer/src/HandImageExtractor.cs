@@ -140,28 +140,28 @@ namespace GarvoTec.ImageAnalyzer
                         int index = 0;
 
                         index = p.Y * circleDiameter + p.X + 1;
-                        if (Math.Abs(arrDepthData[index] - data) < allowedDitanceMargin && arrDepthData[index] > 0)
+                        if (Math.Abs(arrDepthData[index] - data) < allowedDistanceMargin && arrDepthData[index] > 0)
                         {
                             arrDepthData[index] = -arrDepthData[index];
                             oPoints.Push(new Point(p.X + 1, p.Y));
                         }
 
                         index = (p.Y + 1) * circleDiameter + p.X;
-                        if (Math.Abs(arrDepthData[index] -data) < allowedDitanceMargin && arrDepthData[index] > 0)
+                        if (Math.Abs(arrDepthData[index] -data) < allowedDistanceMargin && arrDepthData[index] > 0)
                         {
                             arrDepthData[index] = -arrDepthData[index];
                             oPoints.Push(new Point(p.X, p.Y + 1));
                         }
 
                         index = p.Y * circleDiameter + p.X - 1;
-                        if (Math.Abs(arrDepthData[index] - data) < allowedDitanceMargin && arrDepthData[index] > 0)
+                        if (Math.Abs(arrDepthData[index] - data) < allowedDistanceMargin && arrDepthData[index] > 0)
                         {
                             arrDepthData[index] = -arrDepthData[index];
                             oPoints.Push(new Point(p.X - 1, p.Y));
                         }
 
                         index = (p.Y - 1) * circleDiameter + p.X;
-                        if (Math.Abs(arrDepthData[index] - data) < allowedDitanceMargin && arrDepthData[index] > 0)
+                        if (Math.Abs(arrDepthData[index] - data) < allowedDistanceMargin && arrDepthData[index] > 0)
                         {
                             arrDepthData[index] = -arrDepthData[index];
                             oPoints.Push(new Point(p.X, p.Y - 1));
@@ -352,25 +352,25 @@ namespace GarvoTec.ImageAnalyzer
                 arrDepthData2[p.Y * circleDiameter + p.X] = 0;
                 int index = 0;
                 index = p.Y * circleDiameter + p.X + 1;
-                if (Math.Abs(arrDepthData2[index] - data) < allowedDitanceMargin && arrDepthData2[index] > 0)
+                if (Math.Abs(arrDepthData2[index] - data) < allowedDistanceMargin && arrDepthData2[index] > 0)
                 {
                     arrDepthData2[index] = -arrDepthData2[index];
                     oPoints.Push(new Point(p.X + 1, p.Y));
                 }
                 index = (p.Y + 1) * circleDiameter + p.X;
-                if (Math.Abs(arrDepthData2[index] - data) < allowedDitanceMargin && arrDepthData2[index] > 0)
+                if (Math.Abs(arrDepthData2[index] - data) < allowedDistanceMargin && arrDepthData2[index] > 0)
                 {
                     arrDepthData2[index] = -arrDepthData2[index];
                     oPoints.Push(new Point(p.X, p.Y + 1));
                 }
                 index = p.Y * circleDiameter + p.X - 1;
-                if (Math.Abs(arrDepthData2[index] - data) < allowedDitanceMargin && arrDepthData2[index] > 0)
+                if (Math.Abs(arrDepthData2[index] - data) < allowedDistanceMargin && arrDepthData2[index] > 0)
                 {
                     arrDepthData2[index] = -arrDepthData2[index];
                     oPoints.Push(new Point(p.X - 1, p.Y));
                 }
                 index = (p.Y - 1) * circleDiameter + p.X;
-                if (Math.Abs(arrDepthData2[index] - data) < allowedDitanceMargin && arrDepthData2[index] > 0)
+                if (Math.Abs(arrDepthData2[index] - data) < allowedDistanceMargin && arrDepthData2[index] > 0)
                 {
                     arrDepthData2[index] = -arrDepthData2[index];
                     oPoints.Push(new Point(p.X, p.Y - 1));
@@ -384,7 +384,7 @@ namespace GarvoTec.ImageAnalyzer
         }
 
         ushort zDiff = 80;
-        ushort allowedDitanceMargin = 50;
+        ushort allowedDistanceMargin = 50;
 
         private bool IsInQuadrat(int x1, int y1, int x2, int y2, int radius)
         {

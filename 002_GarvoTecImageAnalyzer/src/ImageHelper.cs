@@ -55,17 +55,17 @@ namespace GarvoTec.ImageAnalyzer
             switch (mode)
             {
                 case ImageTransferMode2D.Monochrome:
-                    return GetMomochrome2DImage(imageData, width, height);
+                    return GetMonochrome2DImage(imageData, width, height);
                 case ImageTransferMode2D.None:
                     return GetSimple2DImage(imageData, width, height);
                 case ImageTransferMode2D.OpenNIHistogram:
-                    return GetHistrogram2DImage(imageData, width, height);
+                    return GetHistogram2DImage(imageData, width, height);
                 default:
                     return null;
             }
         }
 
-        private static Bitmap GetMomochrome2DImage(ValueType[] imageData, int width, int height)
+        private static Bitmap GetMonochrome2DImage(ValueType[] imageData, int width, int height)
         {
             Bitmap image = new Bitmap(width, height, PixelFormat.Format24bppRgb);
             var targetRect = new Rectangle(0, 0, width, height);
@@ -128,7 +128,7 @@ namespace GarvoTec.ImageAnalyzer
             return image;
         }
 
-        private static Bitmap GetHistrogram2DImage(ValueType[] imageData, int width, int height)
+        private static Bitmap GetHistogram2DImage(ValueType[] imageData, int width, int height)
         {
             int maxColorValue = 10000;
             int[] histogram = new int[maxColorValue];
