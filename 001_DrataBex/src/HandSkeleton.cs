@@ -91,9 +91,9 @@ namespace DrataBex
                             {
                                 skeleton3D.Lines.Add(new Line3D(
                                 startX + skeleton.p1X[index], startY - skeleton.p1Y[index], 
-                                    (float)handImage.GetDistanceAt(handImage.Height - 1 - skeleton.p1Y[index], skeleton.p1X[index]), 
+                                    handImage.GetDistanceAt(handImage.Height - 1 - skeleton.p1Y[index], skeleton.p1X[index]), 
                                 startX + skeleton.p2X[index], startY - skeleton.p2Y[index], 
-                                    (float)handImage.GetDistanceAt(handImage.Height - 1 - skeleton.p2Y[index], skeleton.p2X[index])
+                                    handImage.GetDistanceAt(handImage.Height - 1 - skeleton.p2Y[index], skeleton.p2X[index])
                                     )
                                 );
                                 index++;

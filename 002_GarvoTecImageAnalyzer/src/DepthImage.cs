@@ -36,7 +36,7 @@ namespace GarvoTec.ImageAnalyzer
 
             ushort* ptrDepth = (ushort*)pImagePointer.ToPointer();
 
-            imageData = new List<ushort>(pWidth * pHeight);
+            imageData = new List<ushort>(numberOfPoints);
             for (int loop = 0; loop < numberOfPoints; loop++)
             {
                 imageData.Add(ptrDepth[loop]);
@@ -62,8 +62,7 @@ namespace GarvoTec.ImageAnalyzer
             {
                 if (row >= 0 && column >= 0 && row < height && column < width)
                 {
-                    ushort tipDistance = imageData[row * width + column];
-                    return tipDistance;
+                    return imageData[row * width + column];
                 }
             }
             catch (Exception e)
@@ -80,7 +79,7 @@ namespace GarvoTec.ImageAnalyzer
 
             if (hMode == ImageTransferMode2D.OpenNIHistogram)
             {
-                histogram = new int[(int)maxDepth];
+                histogram = new int[maxDepth];
                 CalculateNIHistogram(width, height, imageData, ref histogram);
             }
 
@@ -90,7 +89,6 @@ namespace GarvoTec.ImageAnalyzer
 
             var targetImagePointer = (byte*)targetImageData.Scan0;
 
-            int i = 0;
             for (int r = 0; r < height; r++)
             {
                 for (int c = 0; c < width; c++)
@@ -127,8 +125,6 @@ namespace GarvoTec.ImageAnalyzer
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 1] = (byte)(sourceData);
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 2] = (byte)(sourceData >> 8);
                     }
-
-                    i += 3;
                 }
             }
             image.UnlockBits(targetImageData);
@@ -220,7 +216,7 @@ namespace GarvoTec.ImageAnalyzer
             {
                 for (int i = 1; i < histogram.Length; i++)
                 {
-                    histogram[i] = (ushort)(256.0f * (1.0f - (float)(histogram[i] / (float)numberOfPoints)));
+                    histogram[i] = (ushort)(256.0f * (1.0f - histogram[i] / (float)numberOfPoints));
                 }
             }
         }

@@ -51,16 +51,15 @@ namespace GarvoTec.ImageAnalyzer
         {
             try
             {
-                start = new Point3D((float)Math.Max((int)handPoint.X - circleRadius, 0),
-                                                          (float)Math.Max((int)handPoint.Y - circleRadius, 0),
-                                                          (float)Math.Max((int)handPoint.Z - circleRadius, 0));
-                end = new Point3D((float)Math.Min((int)handPoint.X + circleRadius, sourceImage.Width),
-                                      (float)Math.Min((int)handPoint.Y + circleRadius, sourceImage.Height),
-                                      (float)Math.Max((int)handPoint.Z + circleRadius, 0));
+                start = new Point3D(Math.Max((int)handPoint.X - circleRadius, 0),
+                                                          Math.Max((int)handPoint.Y - circleRadius, 0),
+                                                          Math.Max((int)handPoint.Z - circleRadius, 0));
+                end = new Point3D(Math.Min((int)handPoint.X + circleRadius, sourceImage.Width),
+                                      Math.Min((int)handPoint.Y + circleRadius, sourceImage.Height),
+                                      Math.Max((int)handPoint.Z + circleRadius, 0));
 
                 List<ushort> handImageData = new List<ushort>(4 * circleRadius * circleRadius);
 
-                int imageHeight = sourceImage.Height;
                 int imageWidth = sourceImage.Width;
                 List<ushort> depthData = sourceImage.ImageData;
 
@@ -73,9 +72,7 @@ namespace GarvoTec.ImageAnalyzer
                     }
                 }
 
-                DepthImage HandImage = new DepthImage((int)(end.X - start.X), (int)(end.Y - start.Y), maxDepth, handImageData);
-
-                return HandImage;
+                return new DepthImage((int)(end.X - start.X), (int)(end.Y - start.Y), maxDepth, handImageData);
             }
             catch (Exception e)
             {
@@ -112,7 +109,7 @@ namespace GarvoTec.ImageAnalyzer
                     {
                         for (int c = left; c <= right; c++)
                         {                            
-                            arrDepthData.Add((int)depthData[r * imageWidth + c]);
+                            arrDepthData.Add(depthData[r * imageWidth + c]);
                         }
                     }
 
@@ -137,9 +134,7 @@ namespace GarvoTec.ImageAnalyzer
                         arrResult[p.Y * circleDiameter + p.X] = (ushort)data;
                         arrDepthData[p.Y * circleDiameter + p.X] = 0;
 
-                        int index = 0;
-
-                        index = p.Y * circleDiameter + p.X + 1;
+                        int index = p.Y * circleDiameter + p.X + 1;
                         if (Math.Abs(arrDepthData[index] - data) < allowedDistanceMargin && arrDepthData[index] > 0)
                         {
                             arrDepthData[index] = -arrDepthData[index];
@@ -168,8 +163,7 @@ namespace GarvoTec.ImageAnalyzer
                         }
                     }
 
-                    DepthImage HandImage = new DepthImage((int)(end.X - start.X + 1), (int)(end.Y - start.Y + 1), maxDepth, arrResult);
-                    return HandImage;
+                    return new DepthImage((int)(end.X - start.X + 1), (int)(end.Y - start.Y + 1), maxDepth, arrResult);
                 }
                 else
                 {
@@ -310,7 +304,6 @@ namespace GarvoTec.ImageAnalyzer
             arrDepthData.Add(0);
             arrDepthData.Add(0);
 
-            int imageHeight = 11;
             int imageWidth = 11;
             int circleDiameter = 2 * 5 + 1;
 
@@ -329,7 +322,7 @@ namespace GarvoTec.ImageAnalyzer
             {
                 for (int c = left; c <= right; c++)
                 {
-                    arrDepthData2.Add((int)depthData[r * 11 + c]);
+                    arrDepthData2.Add(depthData[r * imageWidth + c]);
                 }
             }
 
@@ -350,8 +343,7 @@ namespace GarvoTec.ImageAnalyzer
                 int data = -arrDepthData2[p.Y * circleDiameter + p.X];
                 arrResult[p.Y * circleDiameter + p.X] = (ushort)data;
                 arrDepthData2[p.Y * circleDiameter + p.X] = 0;
-                int index = 0;
-                index = p.Y * circleDiameter + p.X + 1;
+                int index = p.Y * circleDiameter + p.X + 1;
                 if (Math.Abs(arrDepthData2[index] - data) < allowedDistanceMargin && arrDepthData2[index] > 0)
                 {
                     arrDepthData2[index] = -arrDepthData2[index];
@@ -379,8 +371,7 @@ namespace GarvoTec.ImageAnalyzer
 
 
 
-            DepthImage HandImage = new DepthImage((int)(end.X - start.X), (int)(end.Y - start.Y), maxDepth, arrResult);
-            return HandImage;
+            return new DepthImage((int)(end.X - start.X), (int)(end.Y - start.Y), maxDepth, arrResult);
         }
 
         ushort zDiff = 80;

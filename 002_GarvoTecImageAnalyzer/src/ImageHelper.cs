@@ -74,12 +74,11 @@ namespace GarvoTec.ImageAnalyzer
             {
                 var targetImagePointer = (byte*)targetImageData.Scan0;
 
-                int i = 0;
                 for (int r = 0; r < height; r++)
                 {
                     for (int c = 0; c < width; c++)
                     {
-                        ushort sourceData = (ushort)(Convert.ToUInt16(imageData[r * width + c]));
+                        ushort sourceData = Convert.ToUInt16(imageData[r * width + c]);
                         if (sourceData == 0)
                         {
                             targetImagePointer[r * targetImageData.Stride + 3 * c] = 255;
@@ -92,7 +91,6 @@ namespace GarvoTec.ImageAnalyzer
                             targetImagePointer[r * targetImageData.Stride + 3 * c + 1] = 0;
                             targetImagePointer[r * targetImageData.Stride + 3 * c + 2] = 0;
                         }
-                        i += 3;
                     }
                 }
                 image.UnlockBits(targetImageData);
@@ -110,17 +108,15 @@ namespace GarvoTec.ImageAnalyzer
             {
                 var targetImagePointer = (byte*)targetImageData.Scan0;
 
-                int i = 0;
                 for (int r = 0; r < height; r++)
                 {
                     for (int c = 0; c < width; c++)
                     {
-                        ushort sourceData = (ushort)(Convert.ToUInt16(imageData[r * width + c]));
+                        ushort sourceData = Convert.ToUInt16(imageData[r * width + c]);
                         targetImagePointer[r * targetImageData.Stride + 3 * c] = 0;
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 1] = (byte)(sourceData);
                         sourceData = (ushort)(sourceData >> 8);
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 2] = (byte)(sourceData);
-                        i += 3;
                     }
                 }
                 image.UnlockBits(targetImageData);
@@ -162,7 +158,7 @@ namespace GarvoTec.ImageAnalyzer
             {
                 for (int i = 1; i < maxColorValue; i++)
                 {
-                    histogram[i] = (int)(256.0f * (1.0f - (float)(histogram[i] / (float)numberOfPoints)));
+                    histogram[i] = (int)(256.0f * (1.0f - histogram[i] / (float)numberOfPoints));
                 }
             }
 
@@ -173,7 +169,6 @@ namespace GarvoTec.ImageAnalyzer
             {
                 var targetImagePointer = (byte*)targetImageData.Scan0;
 
-                int i = 0;
                 for (int r = 0; r < height; r++)
                 {
                     for (int c = 0; c < width; c++)
@@ -183,7 +178,6 @@ namespace GarvoTec.ImageAnalyzer
                         targetImagePointer[r * targetImageData.Stride + 3 * c] = (byte)imageValue;
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 1] = (byte)imageValue;
                         targetImagePointer[r * targetImageData.Stride + 3 * c + 2] = (byte)imageValue;
-                        i += 3;
                     }
                 }
                 image.UnlockBits(targetImageData);
